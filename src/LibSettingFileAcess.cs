@@ -29,7 +29,7 @@ namespace MelviRix.SettingFileAcess
     public class SettingFileReader
     {
         #region フィールド
-        /// <summary>REFERENCE名前一覧</summary>
+        /// <summary>名前一覧</summary>
         private List<Parameter> parameters;
         #endregion
 
