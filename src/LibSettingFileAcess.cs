@@ -102,7 +102,7 @@ namespace MelviRix.SettingFileAcess
         /// <param name="paramName">パラメータ名</param>
         /// <param name="paramValue">パラメータ値(int)</param>
         /// <returns>成功判定</returns>
-        public bool  GetParam(string paramName, out int paramValue)
+        public bool GetParam(string paramName, out int paramValue)
         {
             string paramStr = "";
             bool f_success = this.GetParam(paramName, out paramStr);
