@@ -71,8 +71,8 @@ namespace MelviRix.SettingFileAcess
         /// <returns>成功判定</returns>
         public bool Load(string fullPath)
         {
-            // Encoding.Default is the system ANSI code page, so a file saved on a machine with a
-            // different code page may not read back the same.
+            // Encoding.Default is UTF-8 on .NET 10 (the system ANSI code page only on .NET
+            // Framework), so a file in another encoding needs Load(fullPath, encoding).
             return (this.Load(fullPath, Encoding.Default));
         }
 
